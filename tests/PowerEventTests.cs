@@ -32,12 +32,13 @@ namespace Tests
             service.Start();
             Thread.Sleep(1000);
             service.Power(PowerBroadcastStatus.Suspend);
-            Assert.Equal(new[] { "exitexitSIGINT" }, File.ReadAllLines(Path.Combine(dir, "stopped")));
+            Assert.Equal("exitexit", File.ReadAllText(Path.Combine(dir, "stopped")));
+            Assert.Equal("SIGINT", File.ReadAllText(Path.Combine(dir, "signals")));
             service.Power(PowerBroadcastStatus.ResumeSuspend);
             Thread.Sleep(1000);
             Assert.Equal(2, File.ReadAllLines(Path.Combine(dir, "started")).Length);
             Assert.True(service.Power(PowerBroadcastStatus.BatteryLow));
-            Assert.Equal(3, Directory.GetFiles(eventLog, "*", SearchOption.AllDirectories).Length);
+            Assert.Equal(3, Directory.GetFiles(eventLog, "*.log", SearchOption.AllDirectories).Length);
             service.Stop();
         }
     }

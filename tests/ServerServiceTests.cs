@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.ServiceProcess;
 using System.Threading;
 using Xunit;
 
@@ -15,12 +13,13 @@ namespace Tests
     /// </summary>
     public class ServerServiceTests : IDisposable
     {
-        // Records each start, then everything its input brings and SIGINT. It is node, as the
+        // Records each start, everything its input brings, and SIGINT, after which it reads what
+        // is left of its input before it exits. It is node, as the
         // product's server is, since a shell can't trap SIGINT when it was ignored at its start.
         internal const string Program = "const fs = require('fs');\n" +
             "fs.appendFileSync('started', `${process.pid} ${process.cwd()} ${process.argv[2]} ${process.env.TEST_VAR}\\n`);\n" +
             "process.stdin.on('data', (data) => fs.appendFileSync('stopped', data));\n" +
-            "process.on('SIGINT', () => { fs.appendFileSync('stopped', 'SIGINT'); process.exit(); });\n" +
+            "process.on('SIGINT', () => { fs.appendFileSync('signals', 'SIGINT'); setTimeout(() => process.exit(), 200); });\n" +
             "setInterval(() => {}, 1000);\n";
         // Ignores its input and SIGINT.
         const string Stubborn = "require('fs').appendFileSync('started', `${process.pid}\\n`);\n" +
@@ -98,7 +97,8 @@ namespace Tests
             Stop();
             WaitFor(ServiceEnded, 5);
             Assert.False(Alive(Pid(0)));
-            Assert.Equal(new[] { "exitexitSIGINT" }, File.ReadAllLines(Path.Combine(dir, "stopped")));
+            Assert.Equal("exitexit", File.ReadAllText(Path.Combine(dir, "stopped")));
+            Assert.Equal("SIGINT", File.ReadAllText(Path.Combine(dir, "signals")));
             Assert.Single(Started());
         }
 
