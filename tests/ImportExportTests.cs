@@ -38,10 +38,16 @@ namespace Tests
         {
             string folder = Path.Combine(root, name);
             Directory.CreateDirectory(folder);
-            if (config != null) Directory.CreateDirectory(Path.Combine(folder, "config"));
-            if (config != null) File.WriteAllText(Path.Combine(folder, "config", "db"), config);
-            if (media != null) Directory.CreateDirectory(Path.Combine(folder, "media"));
-            if (media != null) File.WriteAllText(Path.Combine(folder, "media", "clip"), media);
+            if (config != null)
+            {
+                Directory.CreateDirectory(Path.Combine(folder, "config"));
+                File.WriteAllText(Path.Combine(folder, "config", "db"), config);
+            }
+            if (media != null)
+            {
+                Directory.CreateDirectory(Path.Combine(folder, "media"));
+                File.WriteAllText(Path.Combine(folder, "media", "clip"), media);
+            }
             return folder;
         }
 

@@ -34,8 +34,9 @@ namespace TaskTrayApp
             // The connector raises its events on the socket's thread; the tray is changed on the
             // UI thread.
             _connector = new ServerConnector();
-            _connector.Connected += (sender, e) => _dispatcher.BeginInvoke((Action)(() => ShowState(e.Type)));
-            _connector.Notified += (sender, e) => _dispatcher.BeginInvoke((Action)(() => ShowState(e.Type)));
+            NotifiedEventHandler showState = (sender, e) => _dispatcher.BeginInvoke((Action)(() => ShowState(e.Type)));
+            _connector.Connected += showState;
+            _connector.Notified += showState;
             _connector.ServerExited += (sender, e) => _dispatcher.BeginInvoke((Action)(() => ShowState(Types.Unconnected)));
             _connector.UnsupportedRip += (sender, e) => _dispatcher.BeginInvoke((Action)(() =>
                 _notifyIcon.ShowBalloonTip(10000, Properties.Resources.common_common_notice, Properties.Resources.tray_message_unsupportedRip, ToolTipIcon.Warning)));
