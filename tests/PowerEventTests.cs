@@ -32,7 +32,7 @@ namespace Tests
             service.Start();
             Thread.Sleep(1000);
             service.Power(PowerBroadcastStatus.Suspend);
-            Assert.Equal("exitexit", File.ReadAllText(Path.Combine(dir, "stopped")));
+            Assert.Equal("exit" + Environment.NewLine + "exit", File.ReadAllText(Path.Combine(dir, "stopped")));
             Assert.Equal("SIGINT", File.ReadAllText(Path.Combine(dir, "signals")));
             service.Power(PowerBroadcastStatus.ResumeSuspend);
             Thread.Sleep(1000);

@@ -28,7 +28,7 @@ namespace Tests
 
         readonly string dir = Path.Combine(Path.GetTempPath(), "service-" + Guid.NewGuid().ToString("N"));
 
-        void Start(string script)
+        void Start(string script, string environment = "<add key='AppEnvironment' value='TEST_VAR=from-config;' />")
         {
             Directory.CreateDirectory(dir);
             File.Copy(Exe.Path("ServerService.exe"), Path.Combine(dir, "ServerService.exe"));
@@ -36,7 +36,7 @@ namespace Tests
             File.WriteAllText(Path.Combine(dir, "ServerService.exe.config"),
                 "<configuration><appSettings>" +
                 "<add key='Application' value='node' /><add key='AppParameters' value='program.js first-arg' />" +
-                $"<add key='AppDirectory' value='{dir}' /><add key='AppEnvironment' value='TEST_VAR=from-config;' />" +
+                $"<add key='AppDirectory' value='{dir}' />{environment}" +
                 "<add key='AppIsRebootOnSuspend' value='false' /><add key='AppExitCommand' value='exit' />" +
                 "</appSettings></configuration>");
             // mono-service goes to the background and keeps its pid in the lock file until it ends.
@@ -81,6 +81,14 @@ namespace Tests
         }
 
         [Fact]
+        public void StartsTheProgramWithoutAppEnvironment()
+        {
+            Start(Program, "");
+            Assert.Equal($"{Pid(0)} {dir} first-arg undefined", Started()[0]);
+            Stop();
+        }
+
+        [Fact]
         public void StartsTheProgramAgainWhenItExits()
         {
             Start(Program);
@@ -97,7 +105,7 @@ namespace Tests
             Stop();
             WaitFor(ServiceEnded, 5);
             Assert.False(Alive(Pid(0)));
-            Assert.Equal("exitexit", File.ReadAllText(Path.Combine(dir, "stopped")));
+            Assert.Equal("exit" + Environment.NewLine + "exit", File.ReadAllText(Path.Combine(dir, "stopped")));
             Assert.Equal("SIGINT", File.ReadAllText(Path.Combine(dir, "signals")));
             Assert.Single(Started());
         }

@@ -147,7 +147,9 @@ namespace ServerService
                 return;
             }
 
-            _process.StandardInput.Write(in_command);
+            // A line of its own, so a program that reads line by line doesn't join it to the
+            // "exit" that follows.
+            _process.StandardInput.WriteLine(in_command);
             _process.StandardInput.Flush();
         }
 
@@ -163,8 +165,8 @@ namespace ServerService
             Boolean.TryParse(strIsRebootOnSuspend, out isRebootOnSuspend);
 
             // AppEnvironment holds pairs like "A=1;B=2"; empty entries from a trailing ';' are
-            // skipped.
-            var propertItems = environment.Split(';').Where(o => !string.IsNullOrEmpty(o));
+            // skipped, and a missing setting sets nothing.
+            var propertItems = (environment ?? string.Empty).Split(';').Where(o => !string.IsNullOrEmpty(o));
             foreach (string propertyItem in propertItems)
             {
                 var keyValue = propertyItem.Split('=');
