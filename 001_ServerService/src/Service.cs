@@ -48,6 +48,12 @@ namespace ServerService
 
         protected override void OnStop()
         {
+            // A suspend has already stopped the program when no resume followed it.
+            if (_process == null)
+            {
+                return;
+            }
+
             // Detached first so the exit caused by the shutdown steps below does not start a new
             // instance through Run.
             _process.Exited -= _process_Exited;
@@ -69,6 +75,7 @@ namespace ServerService
                 _process.Kill();
             }
             _process.Dispose();
+            _process = null;
             base.OnStop();
         }
 
@@ -201,6 +208,8 @@ namespace ServerService
 
         private void _process_Exited(object sender, EventArgs e)
         {
+            // The exited program's handles are released before the next one starts.
+            ((Process)sender).Dispose();
             Run();
         }
     }
