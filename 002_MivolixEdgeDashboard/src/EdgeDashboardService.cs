@@ -140,16 +140,19 @@ namespace Mivolix.EdgeDashboard
             {
                 foreach (var mo in mc)
                 {
-                    // Any StartMode other than Auto or Manual, such as Disabled or Boot, maps to
-                    // Disabled.
-                    switch (mo["StartMode"].ToString())
+                    using (mo)
                     {
-                        case "Auto":
-                            return ServiceStartMode.Automatic;
-                        case "Manual":
-                            return ServiceStartMode.Manual;
-                        default:
-                            return ServiceStartMode.Disabled;
+                        // Any StartMode other than Auto or Manual, such as Disabled or Boot, maps to
+                        // Disabled.
+                        switch (mo["StartMode"].ToString())
+                        {
+                            case "Auto":
+                                return ServiceStartMode.Automatic;
+                            case "Manual":
+                                return ServiceStartMode.Manual;
+                            default:
+                                return ServiceStartMode.Disabled;
+                        }
                     }
                 }
             }
@@ -157,6 +160,11 @@ namespace Mivolix.EdgeDashboard
             {
                 Log.Error(e.Message);
                 if (e.InnerException != null) Log.Error(e.InnerException.ToString());
+            }
+            finally
+            {
+                mc.Dispose();
+                ms.Dispose();
             }
 
             // Null means the service was not found or the query failed, so the service is treated

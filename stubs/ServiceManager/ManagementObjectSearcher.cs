@@ -1,12 +1,13 @@
 // Stand-in for System.Management's WMI query, answering "SELECT StartMode FROM Win32_Service
-// WHERE Name = '...'" from the state files of ServiceState: only what ServiceHelper calls.
+// WHERE Name = '...'" from the state files of ServiceState: only what ServiceHelper calls. They
+// hold nothing to release, so Dispose does nothing.
 using System.Collections.Generic;
 using System.ServiceProcess;
 using System.Text.RegularExpressions;
 
 namespace System.Management
 {
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         readonly string query;
 
@@ -19,10 +20,14 @@ namespace System.Management
         {
             return new ManagementObjectCollection(query);
         }
+
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>Runs the query when it is enumerated, as WMI does.</summary>
-    public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>
+    public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>, IDisposable
     {
         readonly string query;
 
@@ -46,9 +51,13 @@ namespace System.Management
         {
             return GetEnumerator();
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementBaseObject
+    public class ManagementBaseObject : IDisposable
     {
         readonly string startMode;
 
@@ -60,6 +69,10 @@ namespace System.Management
         public object this[string propertyName]
         {
             get { return propertyName == "StartMode" ? startMode : null; }
+        }
+
+        public void Dispose()
+        {
         }
     }
 }
