@@ -35,16 +35,18 @@ namespace TaskTrayApp
         /// </summary>
         private string GetDataPath()
         {
-            var dialog = new CommonOpenFileDialog
+            using (var dialog = new CommonOpenFileDialog
             {
                 InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory),
                 IsFolderPicker = true,
-            };
-            if (dialog.ShowDialog() == CommonFileDialogResult.Ok)
+            })
             {
-                return dialog.FileName;
+                if (dialog.ShowDialog() == CommonFileDialogResult.Ok)
+                {
+                    return dialog.FileName;
+                }
+                return string.Empty;
             }
-            return string.Empty;
         }
         public bool PreImport()
         {

@@ -1,5 +1,6 @@
 // Stand-in for the Windows API Code Pack's CommonOpenFileDialog, which no package served here
 // holds: only the members that TaskTrayApp's ImportExport window uses, on Windows Forms' dialogs.
+using System;
 using System.Windows.Forms;
 
 namespace Microsoft.WindowsAPICodePack.Dialogs
@@ -11,7 +12,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         Cancel = 2,
     }
 
-    public class CommonOpenFileDialog
+    public class CommonOpenFileDialog : IDisposable
     {
         public string InitialDirectory { get; set; }
         public bool IsFolderPicker { get; set; }
@@ -33,6 +34,11 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 FileName = (dialog as FolderBrowserDialog)?.SelectedPath ?? ((OpenFileDialog)dialog).FileName;
                 return CommonFileDialogResult.Ok;
             }
+        }
+
+        /// <summary>Nothing to release: ShowDialog disposes its Windows Forms dialog.</summary>
+        public void Dispose()
+        {
         }
     }
 }
