@@ -173,8 +173,8 @@ namespace ServerService
 
             // AppEnvironment holds pairs like "A=1;B=2"; empty entries from a trailing ';' are
             // skipped, and a missing setting sets nothing.
-            var propertItems = (environment ?? string.Empty).Split(';').Where(o => !string.IsNullOrEmpty(o));
-            foreach (string propertyItem in propertItems)
+            var propertyItems = (environment ?? string.Empty).Split(';').Where(o => !string.IsNullOrEmpty(o));
+            foreach (string propertyItem in propertyItems)
             {
                 var keyValue = propertyItem.Split('=');
                 // Entries without '=' are ignored, and text after a second '=' is dropped: "A=1=2"
