@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Quobject.SocketIoClientDotNet.Client;
 using System;
-using Sys = System;
 namespace TaskTrayApp
 {
     /// <summary>
@@ -41,16 +40,14 @@ namespace TaskTrayApp
 
             socket.On("ServerExited", () =>
             {
-                Sys.EventArgs e = new Sys.EventArgs();
                 // Raised without a null check, so a subscriber must be attached before the server
                 // sends this event.
-                ServerExited(this, e);
+                ServerExited(this, new EventArgs());
             });
 
             socket.On("UnsupportedRip", () =>
             {
-                Sys.EventArgs e = new Sys.EventArgs();
-                UnsupportedRip(this, e);
+                UnsupportedRip(this, new EventArgs());
             });
         }
         ~ServerConnector()
@@ -86,7 +83,7 @@ namespace TaskTrayApp
         /// </summary>
         private void RaiseNotifyEvent(NotifiedEventHandler handler, object property)
         {
-            var data = JsonConvert.DeserializeObject<NotificationProperty>(Sys.Convert.ToString(property));
+            var data = JsonConvert.DeserializeObject<NotificationProperty>(Convert.ToString(property));
             NotifiedEventArgs e = null;
             switch (data.Type)
             {
