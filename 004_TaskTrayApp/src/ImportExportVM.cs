@@ -254,7 +254,7 @@ namespace TaskTrayApp
                         // kept apart from other launch failures.
                         if (e.NativeErrorCode == 1223)
                         {
-                            exitCode = -100000;
+                            exitCode = (int)ImportExportError.UserCancel;
                         }
                         else
                         {
